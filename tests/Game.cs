@@ -77,6 +77,11 @@ internal static class Game
         return Cell(tile[0] - 'a', tile[1] - '1');
     }
 
+    public static string Render()
+    {
+        return Player.Render();
+    }
+
     public static int Highlights()
     {
         return Player.Render().Count(c => c == '[');

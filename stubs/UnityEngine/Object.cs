@@ -39,7 +39,6 @@ namespace UnityEngine
             if (obj == null)
                 return;
 
-            obj.destroyed = true;
             GameObject go = obj as GameObject;
             if (go != null)
             {
@@ -49,6 +48,7 @@ namespace UnityEngine
                 }
                 Player.scene.Remove(go);
             }
+            obj.destroyed = true;
         }
 
         /// <summary>
