@@ -276,7 +276,7 @@ public class BoardManager : MonoBehaviour
             // The captured pawn stands one row behind the target square, seen from the mover's
             // side: row y-1 for white, y+1 for black. Example: a white pawn moving to (3,5) takes
             // the black pawn on (3,4).
-            if (x == enPassantMove[0] && y == enPassantMove[1])
+            if (selectedChessman.GetType() == typeof(Pawn) && x == enPassantMove[0] && y == enPassantMove[1])
             {
                 if (isWhiteTurn)
                     c = Chessmans[x, y - 1];
@@ -720,6 +720,10 @@ public class BoardManager : MonoBehaviour
         // Resetting the counters puts the next captures back in the first display slots.
         deadBlack = 0;
         deadWhite = 0;
+        // The new game starts with no stalemate and with both kings free to castle.
+        Stalemate = false;
+        moveWhiteKing = false;
+        moveBlackKing = false;
         SpawnAllChessman();
         gameoverpanel.SetActive(true);
         BoardHighlights.Instance.HideHighlights();
@@ -1011,7 +1015,7 @@ public class BoardManager : MonoBehaviour
         for (int i = 0; i < nAPM; i++)
         {
 
-            if (TryMove(Chessmans[APM[i].StartingX, APM[i].StartingY], APM[i].DestinationX, APM[i].DestinationY, !isWhiteTurn) == false)
+            if (TryMove(Chessmans[APM[i].StartingX, APM[i].StartingY], APM[i].DestinationX, APM[i].DestinationY, !blackTurn) == false)
             {
                 APM[i].allowed = false;
             }
@@ -1228,7 +1232,7 @@ public class BoardManager : MonoBehaviour
             for (int i = 0; i < nAPM; i++)
             {
 
-                if (TryMove(Chessmans[APM[i].StartingX, APM[i].StartingY], APM[i].DestinationX, APM[i].DestinationY, !isWhiteTurn) == false)
+                if (TryMove(Chessmans[APM[i].StartingX, APM[i].StartingY], APM[i].DestinationX, APM[i].DestinationY, isWhite) == false)
                 {
                     APM[i].allowed = false;
                 }
@@ -1324,7 +1328,7 @@ public class BoardManager : MonoBehaviour
 
             for (int i = 0; i < nAPM; i++)
             {
-                if (TryMove(Chessmans[APM[i].StartingX, APM[i].StartingY], APM[i].DestinationX, APM[i].DestinationY, !isWhiteTurn) == false)
+                if (TryMove(Chessmans[APM[i].StartingX, APM[i].StartingY], APM[i].DestinationX, APM[i].DestinationY, isWhite) == false)
                 {
                     APM[i].allowed = false;
                 }

@@ -141,6 +141,13 @@ public class JobTests
         Game.Play("ok e2 e3 a7 a5 d1 h5 a8 a6 h5 a5 h7 h5 h2 h4 a6 h6 a5 c7 f7 f6 c7 d7 e8 f7 d7 b7 d8 d3 b7 b8 d3 h7 b8 c8 f7 g6 c8 e6");
         Assert.Equal("It's a Draw", Game.Text("GameOverText"));
         AssertNewBoard(board);
+
+        // The next games start afresh: no stalemate, and kings that may castle again.
+        Game.Play("ok e2 e4 e7 e5 f1 c4 b8 c6 d1 h5 g8 f6 h5 f7");
+        Assert.Equal("You Win!", Game.Text("GameOverText"));
+        Game.Play("ok e2 e4 e7 e5 g1 f3 g8 f6 f1 c4 f8 e7 d2 d3 e8 g8");
+        Assert.IsType<King>(Game.Piece("g8"));
+        Assert.IsType<Rook>(Game.Piece("f8"));
     }
 
     [Fact]
@@ -179,5 +186,30 @@ public class JobTests
         Game.Do("speak");
         Game.Do("cancel");
         Assert.Equal(string.Empty, Game.Text("SpeechText"));
+    }
+
+    [Fact]
+    public void ComputerGivesADiscoveredCheck()
+    {
+        // Any move of the black knight on e4 uncovers the queen's check on e1, and Nc3+ wins the
+        // white queen.
+        Game.Load();
+        Game.Play("e2 e4 e7 e5 g1 f3 g8 f6 f3 e5 d8 e7 e5 f3 f6 e4");
+        UnityEngine.PlayerPrefs.SetInt("AI", 1);
+        int mark = Game.Log().Length;
+        Game.Play("d2 d3");
+        Game.AwaitReply();
+        Assert.True(Game.Piece("e4") == null);
+        Assert.Contains("White King Check!", Game.Log().Substring(mark));
+    }
+
+    [Fact]
+    public void OnlyAPawnTakesEnPassant()
+    {
+        Game.Load();
+        Game.Play("e2 e4 a7 a6 f1 c4 e7 e5 c4 e6");
+        Assert.IsType<Bishop>(Game.Piece("e6"));
+        Assert.IsType<Pawn>(Game.Piece("e5"));
+        Assert.Equal(" p ", Game.Cell("e5"));
     }
 }
