@@ -823,6 +823,9 @@ public class BoardManager : MonoBehaviour
         // Also refreshes the shared allowedMoves field. MoveChessman reads that field right after
         // this call, so the two must stay in this order.
         allowedMoves = piece.PossibleMove();
+        // Without a trial the restore below puts back what stands on (x, y).
+        kosong = false;
+        reserveChessman = Chessmans[x, y];
         if (allowedMoves[x, y])
         {
             if (Chessmans[x, y] == null)

@@ -77,6 +77,15 @@ public class JobTests
     }
 
     [Fact]
+    public void ClickOnAnEnemyOutOfReachLeavesTheBoardAsItWas()
+    {
+        BoardManager board = Game.Load();
+        Game.Play("e2 e4 e7 e5 d1 e5");
+        Assert.IsType<Pawn>(Game.Piece("e5"));
+        Assert.True(board.isWhiteTurn);
+    }
+
+    [Fact]
     public void CapturedPieceStandsBesideTheBoard()
     {
         Game.Load();
@@ -123,6 +132,12 @@ public class JobTests
             Assert.False(board.promotionPanel.activeSelf);
             Assert.False(board.isWhiteTurn);
         }
+
+        Game.Load();
+        Game.Play("g2 g4 h7 h5 a2 a3 h5 g4 a3 a4 g4 g3 a4 a5 g3 h2 a5 a6 h2 g1");
+        Assert.IsType<Queen>(Game.Piece("g1"));
+        Assert.False(Game.Piece("g1").isWhite);
+        Assert.True(BoardManager.Instance.isWhiteTurn);
     }
 
     [Fact]
