@@ -286,6 +286,7 @@ public class BoardManager : MonoBehaviour
                 activeChessman.Remove(c.gameObject);
                 Destroy(c.gameObject);
                 SpawnDeadChessman(c);
+                Chessmans[c.CurrentX, c.CurrentY] = null;
             }
 
             // Cleared before a new target may be set below, so an en passant chance lasts for one
@@ -302,6 +303,7 @@ public class BoardManager : MonoBehaviour
                 {
                     activeChessman.Remove(selectedChessman.gameObject);
                     Destroy(selectedChessman.gameObject);
+                    Chessmans[selectedChessman.CurrentX, selectedChessman.CurrentY] = null;
                     promotionX = x;
                     promotionY = y;
                     promotionPanel.SetActive(true);
@@ -312,6 +314,8 @@ public class BoardManager : MonoBehaviour
                     activeChessman.Remove(selectedChessman.gameObject);
                     Destroy(selectedChessman.gameObject);
                     SpawnChessman(7, x, y);
+                    // The queen takes the pawn's place on its square, for the log and the grid.
+                    Chessmans[x, y].setPosition(selectedChessman.CurrentX, selectedChessman.CurrentY);
                     selectedChessman = Chessmans[x, y];
                 }
 
@@ -342,7 +346,7 @@ public class BoardManager : MonoBehaviour
                         c = Chessmans[7, 0];
                         activeChessman.Remove(c.gameObject);
                         Destroy(c.gameObject);
-                        SpawnDeadChessman(c);
+                        Chessmans[7, 0] = null;
                         SpawnChessman(2, x - 1, 0);
                     }
                     else if (x == selectedChessman.CurrentX - 2 && y == selectedChessman.CurrentY)
@@ -350,7 +354,7 @@ public class BoardManager : MonoBehaviour
                         c = Chessmans[0, 0];
                         activeChessman.Remove(c.gameObject);
                         Destroy(c.gameObject);
-                        SpawnDeadChessman(c);
+                        Chessmans[0, 0] = null;
                         SpawnChessman(2, x + 1, 0);
                     }
                 }
@@ -362,7 +366,7 @@ public class BoardManager : MonoBehaviour
                         c = Chessmans[7, 7];
                         activeChessman.Remove(c.gameObject);
                         Destroy(c.gameObject);
-                        SpawnDeadChessman(c);
+                        Chessmans[7, 7] = null;
                         SpawnChessman(8, x - 1, 7);
                     }
                     else if (x == selectedChessman.CurrentX - 2 && y == selectedChessman.CurrentY)
@@ -370,7 +374,7 @@ public class BoardManager : MonoBehaviour
                         c = Chessmans[0, 7];
                         activeChessman.Remove(c.gameObject);
                         Destroy(c.gameObject);
-                        SpawnDeadChessman(c);
+                        Chessmans[0, 7] = null;
                         SpawnChessman(8, x + 1, 7);
                     }
                 }
@@ -1151,7 +1155,7 @@ public class BoardManager : MonoBehaviour
         {
             if (Moves[i].allowed == true)
             {
-                if (Moves[i].BoardScore == getLANA[0].BoardScore)
+                if (Moves[i].BoardScore == getLANA[0].BoardScore && !getLANA.Contains(Moves[i]))
                 {
                     getLANA.Add(Moves[i]);
                 }
@@ -1428,6 +1432,8 @@ public class BoardManager : MonoBehaviour
         _isListening = false;
 
         string[] matches = results.Split(new string[] { "/::/" }, System.StringSplitOptions.None);
+        // No tile among the candidates leaves nothing selected.
+        selectionX = -1;
         foreach (string match in matches)
         {
             // Spaces and hyphens are dropped, so "E 4" and "e-4" both become a two-character tile
@@ -1606,7 +1612,7 @@ public class BoardManager : MonoBehaviour
     /// </summary>
     public void StopListen()
     {
-        if (!_isListening)
+        if (_isListening)
         {
             _speechManager.StopListening();
             _isListening = false;
@@ -1620,7 +1626,7 @@ public class BoardManager : MonoBehaviour
     public void CancelListen()
     {
         speechtext.GetComponent<Text>().text = string.Empty;
-        if (!_isListening)
+        if (_isListening)
         {
             _speechManager.CancelListening();
             _isListening = false;

@@ -115,6 +115,13 @@ public class JobTests
         Assert.True(Game.Piece("d5") == null);
         Assert.Equal(" . ", Game.Cell("d5"));
         Assert.Equal(" p ", Game.Cell(-2, 0));
+
+        // The taken pawn leaves the grid at once: the queen on g4 guards g6, so hxg6 is mate.
+        BoardManager board = Game.Load();
+        Game.Play("e2 e4 e7 e6 d2 d4 d7 d5 e4 e5 c7 c5 c2 c3 c5 d4 c3 d4 f8 b4 b1 c3 b8 c6 g1 f3 g8 e7 f1 d3 e8 g8 "
+            + "d3 h7 g8 h7 f3 g5 h7 g6 h2 h4 c6 d4 d1 g4 f7 f5 h4 h5 g6 h6 g5 e6 g7 g5 h5 g6");
+        Assert.True(board.gameoverpanel.activeSelf);
+        Assert.Equal("You Win!", Game.Text("GameOverText"));
     }
 
     [Fact]
@@ -126,6 +133,7 @@ public class JobTests
             BoardManager board = Game.Load();
             Game.Play("h2 h4 g7 g5 h4 g5 h7 h6 g5 h6 a7 a6 h6 h7 a6 a5 h7 g8");
             Assert.True(board.promotionPanel.activeSelf);
+            Assert.Null(Game.Piece("h7"));
             Game.Play(button.Item1);
             Assert.IsType(button.Item2, Game.Piece("g8"));
             Assert.True(Game.Piece("g8").isWhite);
@@ -137,6 +145,8 @@ public class JobTests
         Game.Play("g2 g4 h7 h5 a2 a3 h5 g4 a3 a4 g4 g3 a4 a5 g3 h2 a5 a6 h2 g1");
         Assert.IsType<Queen>(Game.Piece("g1"));
         Assert.False(Game.Piece("g1").isWhite);
+        Assert.Null(Game.Piece("h2"));
+        Assert.EndsWith(NL + "H2 to G1", Game.Text("LogText"));
         Assert.True(BoardManager.Instance.isWhiteTurn);
     }
 

@@ -32,9 +32,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Takes a GameObject and its components out of the scene; from then on they equal null.
+        /// As in Unity, the object goes once the frame's updates are over; until then it does not
+        /// equal null.
         /// </summary>
         public static void Destroy(Object obj)
+        {
+            if (obj != null)
+                Player.destroyed.Add(obj);
+        }
+
+        /// <summary>
+        /// Takes a GameObject and its components out of the scene; from then on they equal null.
+        /// </summary>
+        internal static void DestroyNow(Object obj)
         {
             if (obj == null)
                 return;

@@ -12,6 +12,7 @@ namespace UnityEngine
         /// </summary>
         internal static readonly List<GameObject> scene = new List<GameObject>();
         private static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
+        internal static readonly List<Object> destroyed = new List<Object>();
 
         /// <summary>
         /// A prefab: an object that is not in the scene, so it is not found, drawn or updated.
@@ -30,8 +31,9 @@ namespace UnityEngine
         {
             foreach (GameObject go in scene.ToArray())
             {
-                Object.Destroy(go);
+                Object.DestroyNow(go);
             }
+            destroyed.Clear();
             started.Clear();
         }
 
@@ -45,7 +47,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start once on each new active script, then Update on each active one.
+        /// One frame: Start once on each new active script, then Update on each active one, then
+        /// the objects destroyed in it go.
         /// </summary>
         public static void Frame()
         {
@@ -61,6 +64,11 @@ namespace UnityEngine
                     }
                 }
             }
+            foreach (Object o in destroyed.ToArray())
+            {
+                Object.DestroyNow(o);
+            }
+            destroyed.Clear();
             Input.buttonDown = false;
         }
 
