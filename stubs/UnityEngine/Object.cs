@@ -38,7 +38,7 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj != null)
-                Player.destroyed.Add(obj);
+                Player.pending.Add(obj);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace UnityEngine
         /// </summary>
         internal static readonly List<GameObject> scene = new List<GameObject>();
         private static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
-        internal static readonly List<Object> destroyed = new List<Object>();
+        internal static readonly List<Object> pending = new List<Object>();
 
         /// <summary>
         /// A prefab: an object that is not in the scene, so it is not found, drawn or updated.
@@ -33,7 +33,7 @@ namespace UnityEngine
             {
                 Object.DestroyNow(go);
             }
-            destroyed.Clear();
+            pending.Clear();
             started.Clear();
         }
 
@@ -64,11 +64,11 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (Object o in destroyed.ToArray())
+            foreach (Object o in pending)
             {
                 Object.DestroyNow(o);
             }
-            destroyed.Clear();
+            pending.Clear();
             Input.buttonDown = false;
         }
 
