@@ -71,7 +71,7 @@ public class BoardManager : MonoBehaviour
     private static int sourceY;
     private static int destinationX;
     private static int destinationY;
-    private Chessman[,] backupChessmans2;
+    private Chessman[,] backupChessmans;
 
     public GameObject gameoverpanel;
     public GameObject gameovertext;
@@ -93,7 +93,7 @@ public class BoardManager : MonoBehaviour
     /// <summary>
     /// Set by TryMove: whether the trial destination was empty.
     /// </summary>
-    private bool kosong = false;
+    private bool destinationEmpty = false;
 
     /// <summary>
     /// The last ten moves, oldest first.
@@ -484,7 +484,7 @@ public class BoardManager : MonoBehaviour
             {
                 speakNowButton.SetActive(false);
                 Waiting = true;
-                thr = new Thread(() => randomMove(true));
+                thr = new Thread(() => computerMove(true));
                 thr.Start();
             }
         }
@@ -828,7 +828,7 @@ public class BoardManager : MonoBehaviour
         // this call, so the two must stay in this order.
         allowedMoves = piece.PossibleMove();
         // Without a trial the restore below puts back what stands on (x, y).
-        kosong = false;
+        destinationEmpty = false;
         reserveChessman = Chessmans[x, y];
         if (allowedMoves[x, y])
         {
@@ -836,13 +836,13 @@ public class BoardManager : MonoBehaviour
             {
                 // Records that the destination was empty, so the restore below puts null back
                 // rather than reserveChessman.
-                kosong = true;
+                destinationEmpty = true;
                 Chessmans[piece.CurrentX, piece.CurrentY] = null;
                 Chessmans[x, y] = piece;
             }
             else
             {
-                kosong = false;
+                destinationEmpty = false;
                 Chessmans[piece.CurrentX, piece.CurrentY] = null;
                 // Keeps the piece standing on the destination so it can be put back once the check
                 // test is done.
@@ -855,7 +855,7 @@ public class BoardManager : MonoBehaviour
         {
             if (BlackKingCheck())
             {
-                if (kosong == false)
+                if (destinationEmpty == false)
                 {
                     Chessmans[x, y] = reserveChessman;
                 }
@@ -878,7 +878,7 @@ public class BoardManager : MonoBehaviour
                     totalScore += a.getScore();
                 }
 
-                if (kosong == false)
+                if (destinationEmpty == false)
                 {
                     Chessmans[x, y] = reserveChessman;
                 }
@@ -894,7 +894,7 @@ public class BoardManager : MonoBehaviour
         {
             if (WhiteKingCheck())
             {
-                if (kosong == false)
+                if (destinationEmpty == false)
                 {
                     Chessmans[x, y] = reserveChessman;
                 }
@@ -915,7 +915,7 @@ public class BoardManager : MonoBehaviour
                     totalScore += a.getScore();
                 }
 
-                if (kosong == false)
+                if (destinationEmpty == false)
                 {
                     Chessmans[x, y] = reserveChessman;
                 }
@@ -938,7 +938,7 @@ public class BoardManager : MonoBehaviour
         // Flipped so isWhiteTurn names the side to reply rather than the side that just moved, and
         // flipped back at the end. Only TryMove runs in between, so the pair always balances.
         isWhiteTurn = !isWhiteTurn;
-        bool checkMate = false;
+        bool hasLegalMove = false;
 
         for (int i = 0; i < 8; i++)
         {
@@ -961,7 +961,7 @@ public class BoardManager : MonoBehaviour
                                     // succeeds.
                                     if (TryMove(Chessmans[i, j], k, l, isWhiteTurn))
                                     {
-                                        checkMate = true;
+                                        hasLegalMove = true;
                                     }
                                 }
                             }
@@ -972,7 +972,7 @@ public class BoardManager : MonoBehaviour
         }
 
         isWhiteTurn = !isWhiteTurn;
-        if (checkMate)
+        if (hasLegalMove)
         {
             return false;
         }
@@ -988,7 +988,7 @@ public class BoardManager : MonoBehaviour
     /// the grid and running miniMax with white to reply. The chosen move is left in the static
     /// source and destination fields for Update to play.
     /// </summary>
-    private void randomMove(bool blackTurn)
+    private void computerMove(bool blackTurn)
     {
         // Fixed room for 120 candidates; a 121st write throws IndexOutOfRangeException.
         AllPossibleMove[] APM = new AllPossibleMove[120];
@@ -1030,14 +1030,14 @@ public class BoardManager : MonoBehaviour
             {
                 // Snapshot of piece references only. Pieces are not copied, so the moved piece's
                 // coordinates are reset separately after the restore.
-                backupChessmans2 = new Chessman[8, 8];
+                backupChessmans = new Chessman[8, 8];
                 for (int k = 0; k < 8; k++)
                 {
                     for (int l = 0; l < 8; l++)
                     {
                         if (Chessmans[k, l] != null)
                         {
-                            backupChessmans2[k, l] = Chessmans[k, l];
+                            backupChessmans[k, l] = Chessmans[k, l];
                         }
                     }
                 }
@@ -1072,9 +1072,9 @@ public class BoardManager : MonoBehaviour
                     for (int l = 0; l < 8; l++)
                     {
                         Chessmans[k, l] = null;
-                        if (backupChessmans2[k, l] != null)
+                        if (backupChessmans[k, l] != null)
                         {
-                            Chessmans[k, l] = backupChessmans2[k, l];
+                            Chessmans[k, l] = backupChessmans[k, l];
                         }
                     }
                 }
@@ -1084,14 +1084,14 @@ public class BoardManager : MonoBehaviour
             }
         }
         // Evaluate takes the last valid index, not the count.
-        AllPossibleMove temp = Evaluate(APM, nAPM - 1);
-        Debug.Log("AI : Move " + getColumns(temp.StartingX) + (temp.StartingY + 1).ToString() + " to " + getColumns(temp.DestinationX) + (temp.DestinationY + 1).ToString());
+        AllPossibleMove chosen = Evaluate(APM, nAPM - 1);
+        Debug.Log("AI : Move " + getColumns(chosen.StartingX) + (chosen.StartingY + 1).ToString() + " to " + getColumns(chosen.DestinationX) + (chosen.DestinationY + 1).ToString());
         // These static fields are read by Update once thr has finished. Update then replays the
         // move through SelectChessman and MoveChessman on the main thread.
-        sourceX = temp.StartingX;
-        sourceY = temp.StartingY;
-        destinationX = temp.DestinationX;
-        destinationY = temp.DestinationY;
+        sourceX = chosen.StartingX;
+        sourceY = chosen.StartingY;
+        destinationX = chosen.DestinationX;
+        destinationY = chosen.DestinationY;
     }
 
     /// <summary>
@@ -1135,49 +1135,49 @@ public class BoardManager : MonoBehaviour
 
     /// <summary>
     /// Returns a move with the lowest BoardScore among those still allowed, since black minimises.
-    /// totalMove is the last index to inspect, inclusive. At least one allowed move is needed: with
-    /// none, getLANA stays empty and getLANA[0] throws.
+    /// lastIndex is the last index to inspect, inclusive. At least one allowed move is needed: with
+    /// none, bestMoves stays empty and bestMoves[0] throws.
     /// </summary>
-    private AllPossibleMove Evaluate(AllPossibleMove[] Moves, int totalMove)
+    private AllPossibleMove Evaluate(AllPossibleMove[] Moves, int lastIndex)
     {
-        List<AllPossibleMove> getLANA = new List<AllPossibleMove>();
+        List<AllPossibleMove> bestMoves = new List<AllPossibleMove>();
 
-        for (int i = 0; i <= totalMove; i++)
+        for (int i = 0; i <= lastIndex; i++)
         {
             if (Moves[i].allowed == true)
             {
-                getLANA.Add(Moves[i]);
+                bestMoves.Add(Moves[i]);
                 break;
             }
         }
 
-        for (int i = 0; i <= totalMove; i++)
+        for (int i = 0; i <= lastIndex; i++)
         {
             if (Moves[i].allowed == true)
             {
-                if (Moves[i].BoardScore == getLANA[0].BoardScore && !getLANA.Contains(Moves[i]))
+                if (Moves[i].BoardScore == bestMoves[0].BoardScore && !bestMoves.Contains(Moves[i]))
                 {
-                    getLANA.Add(Moves[i]);
+                    bestMoves.Add(Moves[i]);
                 }
-                else if (Moves[i].BoardScore < getLANA[0].BoardScore)
+                else if (Moves[i].BoardScore < bestMoves[0].BoardScore)
                 {
-                    getLANA.Clear();
-                    getLANA.Add(Moves[i]);
+                    bestMoves.Clear();
+                    bestMoves.Add(Moves[i]);
                 }
             }
         }
 
-        if (getLANA.Count == 1)
+        if (bestMoves.Count == 1)
         {
-            return getLANA[0];
+            return bestMoves[0];
         }
         else
         {
             // Ties are broken at random. Example: scores -3, -5, -5 leave the two -5 moves, each
             // picked with chance one half.
             System.Random r = new System.Random();
-            int random = r.Next(0, getLANA.Count);
-            return getLANA[random];
+            int random = r.Next(0, bestMoves.Count);
+            return bestMoves[random];
         }
     }
 
@@ -1207,7 +1207,7 @@ public class BoardManager : MonoBehaviour
         if (isWhite == true)
         {
             max = -100000;
-            // Same 120-candidate limit as randomMove.
+            // Same 120-candidate limit as computerMove.
             AllPossibleMove[] APM = new AllPossibleMove[120];
             int nAPM = 0;
 
@@ -1701,7 +1701,7 @@ public class BoardManager : MonoBehaviour
             {
                 speakNowButton.SetActive(false);
                 Waiting = true;
-                thr = new Thread(() => randomMove(true));
+                thr = new Thread(() => computerMove(true));
                 thr.Start();
             }
         }   
@@ -1767,7 +1767,7 @@ public class BoardManager : MonoBehaviour
                 {
                     speakNowButton.SetActive(false);
                     Waiting = true;
-                    thr = new Thread(() => randomMove(true));
+                    thr = new Thread(() => computerMove(true));
                     thr.Start();
                 }
             }
@@ -1836,7 +1836,7 @@ public class BoardManager : MonoBehaviour
             {
                 speakNowButton.SetActive(false);
                 Waiting = true;
-                thr = new Thread(() => randomMove(true));
+                thr = new Thread(() => computerMove(true));
                 thr.Start();
             }
         }
@@ -1901,7 +1901,7 @@ public class BoardManager : MonoBehaviour
                 {
                     speakNowButton.SetActive(false);
                     Waiting = true;
-                    thr = new Thread(() => randomMove(true));
+                    thr = new Thread(() => computerMove(true));
                     thr.Start();
                 }
             }
@@ -1974,7 +1974,7 @@ public class BoardManager : MonoBehaviour
                 {
                     speakNowButton.SetActive(false);
                     Waiting = true;
-                    thr = new Thread(() => randomMove(true));
+                    thr = new Thread(() => computerMove(true));
                     thr.Start();
                 }
             }
@@ -2040,7 +2040,7 @@ public class BoardManager : MonoBehaviour
                 {
                     speakNowButton.SetActive(false);
                     Waiting = true;
-                    thr = new Thread(() => randomMove(true));
+                    thr = new Thread(() => computerMove(true));
                     thr.Start();
                 }
             }
@@ -2113,7 +2113,7 @@ public class BoardManager : MonoBehaviour
                 {
                     speakNowButton.SetActive(false);
                     Waiting = true;
-                    thr = new Thread(() => randomMove(true));
+                    thr = new Thread(() => computerMove(true));
                     thr.Start();
                 }
             }
@@ -2179,7 +2179,7 @@ public class BoardManager : MonoBehaviour
                 {
                     speakNowButton.SetActive(false);
                     Waiting = true;
-                    thr = new Thread(() => randomMove(true));
+                    thr = new Thread(() => computerMove(true));
                     thr.Start();
                 }
             }
