@@ -82,7 +82,6 @@ public class BoardManager : MonoBehaviour
 
     private SpeechRecognizerManager _speechManager;
     private bool _isListening;
-    private string _message = string.Empty;
     private string level = string.Empty;
 
     public GameObject promotionPanel;
@@ -549,7 +548,7 @@ public class BoardManager : MonoBehaviour
     /// </summary>
     private void SpawnChessman(int index, int x, int y)
     {
-        GameObject go = Instantiate(chessmanPrefabs[index], GetTileCenter(x, y), orientation) as GameObject;
+        GameObject go = Instantiate(chessmanPrefabs[index], GetTileCenter(x, y), orientation);
         go.transform.SetParent(transform);
         Chessmans[x, y] = go.GetComponent<Chessman>();
         Chessmans[x, y].setPosition(x, y);
@@ -606,7 +605,7 @@ public class BoardManager : MonoBehaviour
             y = (deadBlack - 1) % 8;
         }
 
-        GameObject go = Instantiate(chessmanPrefabs[index], GetTileCenter(x, y), orientation) as GameObject;
+        GameObject go = Instantiate(chessmanPrefabs[index], GetTileCenter(x, y), orientation);
         go.transform.SetParent(transform);
         remainsOfDeadChessman.Add(go);
     }
@@ -827,7 +826,8 @@ public class BoardManager : MonoBehaviour
         // Also refreshes the shared allowedMoves field. MoveChessman reads that field right after
         // this call, so the two must stay in this order.
         allowedMoves = piece.PossibleMove();
-        // Without a trial the restore below puts back what stands on (x, y).
+        // Keeps what stands on (x, y), so the restore below puts it back once the check test is
+        // done, with a trial or without one.
         destinationEmpty = false;
         reserveChessman = Chessmans[x, y];
         if (allowedMoves[x, y])
@@ -842,11 +842,7 @@ public class BoardManager : MonoBehaviour
             }
             else
             {
-                destinationEmpty = false;
                 Chessmans[piece.CurrentX, piece.CurrentY] = null;
-                // Keeps the piece standing on the destination so it can be put back once the check
-                // test is done.
-                reserveChessman = Chessmans[x, y];
                 Chessmans[x, y] = piece;
             }
         }
@@ -972,14 +968,7 @@ public class BoardManager : MonoBehaviour
         }
 
         isWhiteTurn = !isWhiteTurn;
-        if (hasLegalMove)
-        {
-            return false;
-        }
-        else
-        {
-            return true;
-        }
+        return !hasLegalMove;
     }
 
     /// <summary>
