@@ -90,11 +90,6 @@ public class BoardManager : MonoBehaviour
     private int promotionY;
 
     /// <summary>
-    /// Set by TryMove: whether the trial destination was empty.
-    /// </summary>
-    private bool destinationEmpty = false;
-
-    /// <summary>
     /// The last ten moves, oldest first.
     /// </summary>
     private string[] log = new string[10];
@@ -826,39 +821,20 @@ public class BoardManager : MonoBehaviour
         // Also refreshes the shared allowedMoves field. MoveChessman reads that field right after
         // this call, so the two must stay in this order.
         allowedMoves = piece.PossibleMove();
-        // Keeps what stands on (x, y), so the restore below puts it back once the check test is
-        // done, with a trial or without one.
-        destinationEmpty = false;
+        // Keeps what stands on (x, y), null for an empty square, so the restore below puts it
+        // back once the check test is done, with a trial or without one.
         reserveChessman = Chessmans[x, y];
         if (allowedMoves[x, y])
         {
-            if (Chessmans[x, y] == null)
-            {
-                // Records that the destination was empty, so the restore below puts null back
-                // rather than reserveChessman.
-                destinationEmpty = true;
-                Chessmans[piece.CurrentX, piece.CurrentY] = null;
-                Chessmans[x, y] = piece;
-            }
-            else
-            {
-                Chessmans[piece.CurrentX, piece.CurrentY] = null;
-                Chessmans[x, y] = piece;
-            }
+            Chessmans[piece.CurrentX, piece.CurrentY] = null;
+            Chessmans[x, y] = piece;
         }
 
         if (turnWhite == false)
         {
             if (BlackKingCheck())
             {
-                if (destinationEmpty == false)
-                {
-                    Chessmans[x, y] = reserveChessman;
-                }
-                else
-                {
-                    Chessmans[x, y] = null;
-                }
+                Chessmans[x, y] = reserveChessman;
                 Chessmans[piece.CurrentX, piece.CurrentY] = piece;
                 return false;
             }
@@ -874,14 +850,7 @@ public class BoardManager : MonoBehaviour
                     totalScore += a.getScore();
                 }
 
-                if (destinationEmpty == false)
-                {
-                    Chessmans[x, y] = reserveChessman;
-                }
-                else
-                {
-                    Chessmans[x, y] = null;
-                }
+                Chessmans[x, y] = reserveChessman;
                 Chessmans[piece.CurrentX, piece.CurrentY] = piece;
                 return true;
             }
@@ -890,14 +859,7 @@ public class BoardManager : MonoBehaviour
         {
             if (WhiteKingCheck())
             {
-                if (destinationEmpty == false)
-                {
-                    Chessmans[x, y] = reserveChessman;
-                }
-                else
-                {
-                    Chessmans[x, y] = null;
-                }
+                Chessmans[x, y] = reserveChessman;
                 Chessmans[piece.CurrentX, piece.CurrentY] = piece;
                 return false;
             }
@@ -911,14 +873,7 @@ public class BoardManager : MonoBehaviour
                     totalScore += a.getScore();
                 }
 
-                if (destinationEmpty == false)
-                {
-                    Chessmans[x, y] = reserveChessman;
-                }
-                else
-                {
-                    Chessmans[x, y] = null;
-                }
+                Chessmans[x, y] = reserveChessman;
                 Chessmans[piece.CurrentX, piece.CurrentY] = piece;
                 return true;
             }
